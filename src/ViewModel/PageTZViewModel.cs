@@ -1,0 +1,10 @@
+namespace MiteRex.ViewModel
+{
+    public class PageTZViewModel
+    {
+        public PageTZViewModel()
+        {
+            
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using GalaSoft.MvvmLight;
+using MiteRex.Base;
+using MiteRex.CommLibs;
+using MiteRex.LibreHardware;
+
+namespace MiteRex.ViewModel
+{
+    public class VMVideoImage : GalaSoft.MvvmLight.ViewModelBase
+    {
+        public VMVideoImage()
+        {
+
+        }
+    }
+}
