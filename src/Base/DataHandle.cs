@@ -92,7 +92,7 @@ namespace MiteRex.Base
             return list;
         }
 
-        public static byte CheckSum(byte[] pbuf, int buf_len, int start_index)
+        public static byte CheckSum(byte[] pbuf, int buf_len, int start_index = 0)
         {
             int i;
             byte checksum = 0;

@@ -267,7 +267,7 @@ namespace MiteRex.Base
                                 var cpu_fanTorQin = fan_speed.FirstOrDefault(k => k.Key.ToLower().Contains("pump fan"));
                                 if (String.IsNullOrEmpty(cpu_fanTorQin.Key))
                                 {
-                                    if (CommLib.BaseBoardType == BaseBoardTypeEnum.汉嘉)
+                                    if (CommLib.BaseBoardType == BaseBoardType.汉嘉)
                                     {
                                         cpu_fanTorQin = fan_speed.First(k => k.Value > 0);
                                     }
@@ -283,7 +283,7 @@ namespace MiteRex.Base
                                 {
                                     if (fan_speed.Count > 2)
                                     {
-                                        if (CommLib.BaseBoardType == BaseBoardTypeEnum.汉嘉)
+                                        if (CommLib.BaseBoardType == BaseBoardType.汉嘉)
                                         {
                                             sbzs_fanTorQin = fan_speed.First(k => k.Key.ToLower() != cpu_fanTorQin.Key.ToLower() && k.Value > 0);
                                         }
@@ -294,7 +294,7 @@ namespace MiteRex.Base
                                     }
                                     else
                                     {
-                                        if (CommLib.BaseBoardType == BaseBoardTypeEnum.汉嘉)
+                                        if (CommLib.BaseBoardType == BaseBoardType.汉嘉)
                                         {
                                             sbzs_fanTorQin = fan_speed.Last(k => k.Key.ToLower() != cpu_fanTorQin.Key.ToLower() && k.Value > 0);
                                         }

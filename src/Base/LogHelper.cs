@@ -16,10 +16,12 @@ namespace MiteRex.Base
         /// <param name="ex"></param>
         public static void Write(string msg, Exception ex)
         {
+            log.Info(msg, ex);
         }
 
         public static void Write(string msg)
         {
+            log.Info(msg);
         }
         #endregion
 
@@ -32,19 +34,23 @@ namespace MiteRex.Base
         /// <param name="ex"></param>
         public static void Debug(string msg, Exception ex)
         {
+            log.Debug(msg, ex);
         }
         public static void Debug(string msg)
         {
+            log.Debug(msg);
         }
         #endregion
 
         #region Warn 级别显示警告消息、异常等问题
         public static void Warn(string msg, Exception ex)
         {
+            log.Warn(msg, ex);
         }
 
         public static void Warn(string msg)
         {
+            log.Warn(msg);
         }
         #endregion
 
@@ -56,9 +62,11 @@ namespace MiteRex.Base
         /// <param name="ex"></param>
         public static void Error(string msg, Exception ex)
         {
+            log.Error(msg, ex);
         }
         public static void Error(string msg)
         {
+            log.Error(msg);
         }
         #endregion
 
@@ -66,22 +74,27 @@ namespace MiteRex.Base
 
         public static void Fatal(string msg, Exception ex)
         {
+            log.Fatal(msg, ex);
         }
         public static void Fatal(string msg)
         {
+            log.Fatal(msg);
         }
         #endregion
 
         public static void LogMessage(SysLogMsg logMessage)
         {
+            log.Info($"{logMessage.OperationTime} {logMessage.UserName} {logMessage.Page}:{logMessage.Line} {logMessage.Class} {logMessage.Content}");
         }
 
         #region Info 记录一般信息
         public static void Info(string msg, Exception ex)
         {
+            log.Info(msg, ex);
         }
         public static void Info(string msg)
         {
+            log.Info(msg);
         }
         #endregion
     }

@@ -3,9 +3,7 @@ using MiteRex.Model.Media;
 using MiteRex.Model;
 using MiteRex.UI;
 using MiteRex.ViewModel;
-using MiteRex.Views;
 using MiteRex.Views.Dialogs;
-using MiteRex.Views.SubPages;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -21,7 +19,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using System.Xml.Serialization;
-using MiteRex.Model.Skin;
 using MiteRex.Pages;
 
 namespace MiteRex.CommLibs
@@ -509,6 +506,10 @@ namespace MiteRex.CommLibs
                     ZhongWen();
                     break;
             }
+            var main = ViewModelLocator.Default.Main;
+            main.BtnHardWareTitle = GetCurLanguage("Txt_硬件监控");
+            main.BtnImageVideoTitle = GetCurLanguage("Txt_图片视频");
+            main.BtnSettingTitle = GetCurLanguage("Txt_设置");
 
 
             if (PageVideoImage.deleteMenu != null)

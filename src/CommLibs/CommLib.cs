@@ -1,4 +1,3 @@
-using MiteRex.AppLibs;
 using MiteRex.Base;
 using MiteRex.Model;
 using log4net;

@@ -1,6 +1,4 @@
-using MiteRex.AppLibs;
 using MiteRex.Base;
-using MiteRex.Helpers;
 using MiteRex.ViewModel;
 using System;
 using System.Threading;

@@ -2,7 +2,6 @@ using MiteRex.Base;
 using MiteRex.CommLibs;
 using MiteRex.Model;
 using MiteRex.ViewModel;
-using Panuon.UI.Silver;
 using System;
 using System.IO.Ports;
 using System.Management;
@@ -78,7 +77,7 @@ namespace MiteRex.Pages
 
         private void Border_MouseDown_1(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            CommFuns.DisplayValue("CpuHxWendu", tb_CenterDisplay);
+            CommFuns.DisplayValue("CpuWendu", tb_CenterDisplay);
             curDisplayItem = DisplayItem.CpuHxWenDu;
             CommonServiceLocator.ServiceLocator.Current.GetInstance<VMHardWare>().CurDisplayItem = curDisplayItem;
             CommonServiceLocator.ServiceLocator.Current.GetInstance<VMHardWare>().CurDisplayType = CommFuns.GetCurLanguage("Txt_HardWare_CPU核心温度");

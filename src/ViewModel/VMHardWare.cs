@@ -1,7 +1,6 @@
 using GalaSoft.MvvmLight;
 using MiteRex.Base;
 using MiteRex.CommLibs;
-using MiteRex.LibreHardware;
 using System;
 using System.Linq;
 using System.Threading;

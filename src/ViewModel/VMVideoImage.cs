@@ -1,7 +1,6 @@
 using GalaSoft.MvvmLight;
 using MiteRex.Base;
 using MiteRex.CommLibs;
-using MiteRex.LibreHardware;
 
 namespace MiteRex.ViewModel
 {

@@ -111,7 +111,7 @@ namespace MiteRex.CustomerControls.ImageTZ
                 {
                     myImg.Visibility = Visibility.Hidden;
                     ImageCut.Visibility = Visibility.Visible;
-                    SoureceImage.Source = ImageHelper.LoadImage(System.Windows.Forms.Application.StartupPath + myImg.SourceUrl);
+                    SoureceImage.Source = Utils.FileHelper.CreateBitmapImage(System.Windows.Forms.Application.StartupPath + myImg.SourceUrl);
                 }
             }
             catch (Exception ex)
@@ -198,7 +198,7 @@ namespace MiteRex.CustomerControls.ImageTZ
                     myImg.Visibility = Visibility.Hidden;
                     ImageCut.Visibility = Visibility.Visible;
                     //显示原始图片
-                    SoureceImage.Source = ImageHelper.LoadImage(System.Windows.Forms.Application.StartupPath + myImg.SourceUrl);
+                    SoureceImage.Source = Utils.FileHelper.CreateBitmapImage(System.Windows.Forms.Application.StartupPath + myImg.SourceUrl);
                 }
                 else
                 {
