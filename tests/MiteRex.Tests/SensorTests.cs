@@ -72,4 +72,31 @@ public class SensorTests
             Directory.Delete(root, true);
         }
     }
+
+    [Fact]
+    public void ThePumpFanDrivesTheCpuFanReadingAndAFastCpuFanIsHalved()
+    {
+        string root = Path.Combine(Path.GetTempPath(), "miterex-machine-" + Guid.NewGuid());
+        Write(root, "sys/class/hwmon/hwmon0/name", "it8786\n");
+        Write(root, "sys/class/hwmon/hwmon0/fan1_label", "CPU Fan\n");
+        Write(root, "sys/class/hwmon/hwmon0/fan1_input", "4000\n");
+        Write(root, "sys/class/hwmon/hwmon0/fan2_label", "Pump Fan\n");
+        Write(root, "sys/class/hwmon/hwmon0/fan2_input", "2500\n");
+        Write(root, "sys/class/hwmon/hwmon0/fan3_input", "900\n");
+        Environment.SetEnvironmentVariable("LIBREHARDWAREMONITOR_ROOT", root);
+        try
+        {
+            CommFuns.ZhongWen();
+            GetCPUTemp.GetCpuOpen();
+            GetCPUTemp.GetShareData(CommLib.ShareData);
+            Assert.Equal("2500", CommLib.ShareData.CpuFszs.DataValue);
+            Assert.Equal("2000", CommLib.ShareData.CpuSbzs.DataValue);
+        }
+        finally
+        {
+            GetCPUTemp.GetCpuClose();
+            Environment.SetEnvironmentVariable("LIBREHARDWAREMONITOR_ROOT", null);
+            Directory.Delete(root, true);
+        }
+    }
 }
