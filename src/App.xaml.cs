@@ -51,15 +51,11 @@ namespace MiteRex
             CommFuns.SetAutoRun(CommLib.SystemSettingModel.IsPowerBoot);
             CommFuns.Set_SystemLanguage(CommLib.SystemSettingModel.Language);
             GetCPUTemp.GetCpuOpen();
+            // 退出时关闭硬件监控（关闭按钮和托盘菜单用Environment.Exit退出）
+            AppDomain.CurrentDomain.ProcessExit += (s, a) => GetCPUTemp.GetCpuClose();
             CommLib.TaskManager = TaskManager.Default;
             MainWindow = new MainForm();
             MainWindow.Show();
-        }
-
-        protected override void OnExit(ExitEventArgs e)
-        {
-            GetCPUTemp.GetCpuClose();
-            base.OnExit(e);
         }
 
         /// <summary>

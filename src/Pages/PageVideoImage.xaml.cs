@@ -124,6 +124,9 @@ namespace MiteRex.Pages
         private void DeleteMenu_Click(object sender, RoutedEventArgs e)
         {
             object item = (lb_Media.SelectedItem as ListBoxItem)?.Tag;
+            // 先停止预览，释放正在播放的文件
+            iv_Preview.SourceUrl = "";
+            iv_Preview.ImgType = ImageVideo.ImageType.Image;
             try
             {
                 if (item is ImageItem)
