@@ -35,7 +35,8 @@ namespace MiteRex.Base
             {
                 try
                 {
-                    _sock.Shutdown(SocketShutdown.Both);
+                    if (_sock.Connected)
+                        _sock.Shutdown(SocketShutdown.Both);
                     _sock.Close();
                     _sock = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 }
@@ -76,8 +77,15 @@ namespace MiteRex.Base
             {
                 socket.BeginReceive(bytes, 0, bytes.Length, SocketFlags.None, asyncResult =>
                 {
-                    socket.EndReceive(asyncResult);
-                    AsynRecive(socket);
+                    try
+                    {
+                        if (socket.EndReceive(asyncResult) > 0)
+                            AsynRecive(socket);
+                    }
+                    catch (Exception ex)
+                    {
+                        LogHelper.Info("接收设备数据异常：" + ex.Message);
+                    }
                 }, null);
             }
             catch (Exception ex)
@@ -108,14 +116,12 @@ namespace MiteRex.Base
                 try
                 {
                     _sock.Shutdown(SocketShutdown.Both);
-                    _sock.Close();
-                    _sock = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 }
                 catch (Exception ex)
                 {
                     var ms = ex.Message;
                     LogHelper.Error("ADBFileHelper.sendOperationData:下发21指令出错debug:" + ex.Message, ex);
-                    if(ms.Contains("由于套接字没有连接并且(当使用一个 sendto 调用发送数据报套接字时)没有提供地址，发送或接收数据的请求没有被接受"))
+                    if ((ex as SocketException)?.SocketErrorCode == SocketError.NotConnected)
                     {
                         ErrCount++;
                         if(ErrCount > 3)
@@ -126,9 +132,15 @@ namespace MiteRex.Base
                         return bytes;
                     }
                 }
+                finally
+                {
+                    _sock.Close();
+                    _sock = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                }
             }
             try
             {
+                _sock.ReceiveTimeout = 3000;
                 _sock.Send(cmd);
                 _sock.Receive(bytes);
                 Console.WriteLine(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss.fff][发送] ") + DataHandle.ByteArrayToHexString(cmd.ToArray()));
@@ -153,7 +165,8 @@ namespace MiteRex.Base
             }
             catch (Exception ex1)
             {
-                _sock.Shutdown(SocketShutdown.Both);
+                if (_sock.Connected)
+                    _sock.Shutdown(SocketShutdown.Both);
                 _sock.Close();
                 _sock = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             }
@@ -188,7 +201,7 @@ namespace MiteRex.Base
             List<byte> list = new List<byte>();
             list.Add(0xAA);//包头1
             list.Add(0xF5);//包头2
-            list.AddRange(BitConverter.GetBytes((UInt16)0x04));//长度
+            list.AddRange(BitConverter.GetBytes((UInt16)0x05));//长度
             list.Add((byte)GetserialNumber(0));//命令序列 0--65535
             list.Add((byte)0x07);//操作码
             list.Add((byte)0x00);//操作 0关闭 1打开
@@ -626,7 +639,7 @@ namespace MiteRex.Base
             List<byte> list = new List<byte>();
             list.Add(0xAA);//包头1
             list.Add(0xF5);//包头2
-            list.AddRange(BitConverter.GetBytes((UInt16)0x03));//长度
+            list.AddRange(BitConverter.GetBytes((UInt16)0x04));//长度
             list.Add((byte)GetserialNumber(0));//命令序列 0--65535
             list.Add((byte)0x37);//操作码
             list.Add((byte)iOpt);//操作

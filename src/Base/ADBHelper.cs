@@ -2,10 +2,10 @@
  * Runs the adb.exe bundled under the application's Assets\ADB folder to manage one attached
  * terminal. Every operation builds an argument string and passes it to SendAdbCmd, which starts a
  * hidden process and returns its standard output as text, and callers judge success by searching
- * that text. ConnectDevice must succeed first: it stores the device serial in the shared static
- * ConnectDeviceID and sets up port forwarding, and the push, install, uninstall, reboot,
- * brightness and home commands then target that serial with -s. RunCmd starts the adb server at
- * most once, when the device list comes back empty.
+ * that text, or by adb's exit code where adb prints nothing on success. ConnectDevice must succeed
+ * first: it stores the device serial in the shared static ConnectDeviceID and sets up port
+ * forwarding, and the other commands then target that serial with -s. RunCmd starts the adb server
+ * at most once, when the device list comes back empty.
  */
 using System;
 using System.Diagnostics;
@@ -33,6 +33,11 @@ namespace MiteRex.Base
         /// application.
         /// </summary>
         static bool runed = false;
+        /// <summary>
+        /// adb's exit code from the last SendAdbCmd on this thread, 0 when the command succeeded.
+        /// </summary>
+        [ThreadStatic]
+        private static int AdbExitCode;
 
         /// <summary>
         /// 隐藏启动ADB
@@ -63,6 +68,7 @@ namespace MiteRex.Base
                 ret = sROut;
             }
             p.WaitForExit();
+            AdbExitCode = p.ExitCode;
             p.Close();
             p.Dispose();
             return ret;
@@ -174,11 +180,11 @@ namespace MiteRex.Base
         public static bool PushOTA(string filePath)
         {
             // Every package goes to the same update.zip path, replacing the previous one. The
-            // output is not inspected, and the method returns true in every case.
+            // output is not inspected: the method returns whether adb exited with 0.
             string cmd = "-s " + ConnectDeviceID + " push \"" + filePath + "\"" + " \"/storage/emulated/0/ota_package/update.zip\"";
             LogHelper.Debug("cmd=" + cmd);
             SendAdbCmd(cmd);
-            return true;
+            return AdbExitCode == 0;
         }
 
         public static bool UnLoad()
@@ -199,7 +205,7 @@ namespace MiteRex.Base
         {
             string cmd = "-s " + ConnectDeviceID + " reboot";
             string ret = SendAdbCmd(cmd);
-            if (ret.ToString().Contains("Success"))
+            if (AdbExitCode == 0)
             {
                 return true;
             }
@@ -252,7 +258,7 @@ namespace MiteRex.Base
         {
             // The whole string goes to adb shell, so the pipe and grep run on the device. The
             // method returns true only when the reported state is 2.
-            string cmd = "shell dumpsys window policy | grep screenState";
+            string cmd = "-s " + ConnectDeviceID + " shell dumpsys window policy | grep screenState";
             string ret = SendAdbCmd(cmd);
             if (ret.ToString().Contains("screenState=2"))
             {
@@ -268,7 +274,7 @@ namespace MiteRex.Base
         {
             // Key code 26 is the Android power key, so each call toggles the screen between on and
             // off.
-            string cmd = "shell input keyevent 26";
+            string cmd = "-s " + ConnectDeviceID + " shell input keyevent 26";
             string ret = SendAdbCmd(cmd);
         }
         /// <summary>
@@ -278,7 +284,7 @@ namespace MiteRex.Base
         {
             // Sends a broadcast with a custom action for the device side to handle; the output is
             // discarded.
-            string cmd = "shell am broadcast -a mmi.turn.on.screen";
+            string cmd = "-s " + ConnectDeviceID + " shell am broadcast -a mmi.turn.on.screen";
             string ret = SendAdbCmd(cmd);
         }
 
@@ -287,7 +293,7 @@ namespace MiteRex.Base
         /// </summary>
         public static void SetScreenDisEnabled()
         {
-            string cmd = "shell am broadcast -a mmi.turn.off.screen";
+            string cmd = "-s " + ConnectDeviceID + " shell am broadcast -a mmi.turn.off.screen";
             string ret = SendAdbCmd(cmd);
         }
 
@@ -296,8 +302,8 @@ namespace MiteRex.Base
             try
             {
                 string OTAVersion = string.Empty;
-                SendAdbCmd("shell filteroff");
-                string Version = SendAdbCmd("shell getprop | grep 'ro.custom.build.version'");
+                SendAdbCmd("-s " + ConnectDeviceID + " shell filteroff");
+                string Version = SendAdbCmd("-s " + ConnectDeviceID + " shell getprop | grep 'ro.custom.build.version'");
                 // Keeps the text after the last underscore and strips "]" and line breaks, so
                 // "[ro.custom.build.version]: [X_V1.2]" gives "V1.2". Empty output gives an empty
                 // string, and an exception gives "0".
@@ -324,7 +330,7 @@ namespace MiteRex.Base
                 // The trimmed output is split on spaces and the first token starting with
                 // versionCode is taken, so "versionCode=37 minSdk=21" gives "37". Without a match
                 // the result stays "0".
-                string info = SendAdbCmd("shell dumpsys package com.hr.cpuinfoshow android | grep versionCode").TrimStart().TrimEnd().Split(' ').FirstOrDefault(s => s.ToLower().StartsWith("versioncode"));
+                string info = SendAdbCmd("-s " + ConnectDeviceID + " shell dumpsys package com.hr.cpuinfoshow android | grep versionCode").TrimStart().TrimEnd().Split(' ').FirstOrDefault(s => s.ToLower().StartsWith("versioncode"));
                 if (info != null)
                 {
                     fwVersion = info.Split('=')[1];

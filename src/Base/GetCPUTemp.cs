@@ -224,6 +224,7 @@ namespace MiteRex.Base
                     }
                     else if (hardware.HardwareType == HardwareType.Motherboard)
                     {
+                        bool fanFound = false;
                         foreach (IHardware subHardware in hardware.SubHardware)
                         {
                             Dictionary<String, Double> fan_speed = new Dictionary<string, double>();
@@ -264,6 +265,7 @@ namespace MiteRex.Base
                             }
                             if (fan_speed.Count > 0)
                             {
+                                fanFound = true;
                                 var cpu_fanTorQin = fan_speed.FirstOrDefault(k => k.Key.ToLower().Contains("pump fan"));
                                 if (String.IsNullOrEmpty(cpu_fanTorQin.Key))
                                 {
@@ -313,7 +315,7 @@ namespace MiteRex.Base
                                     shareData.CpuSbzs.DataValue = Convert.ToDouble(sbzs_fanTorQin.Value.ToString()).ToString("f0");
                                 }
                             }
-                            else
+                            else if (!fanFound)
                             {
                                 shareData.CpuFszs.DataValue = "0";
                                 shareData.CpuSbzs.DataValue = "0";

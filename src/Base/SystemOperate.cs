@@ -53,11 +53,13 @@ namespace MiteRex.Base
             {
                 if (isAutoRun)
                 {
-                    SetMeStart(true);
+                    if (!SetMeStart(true))
+                        throw new Exception("设置开机启动失败");
                 }
                 else
                 {
-                    SetMeStart(false);
+                    if (!SetMeStart(false))
+                        throw new Exception("取消开机启动失败");
                 }
             }
             catch (Exception ex)
@@ -114,6 +116,7 @@ namespace MiteRex.Base
                     runs = key5;
                 }
                 string[] runsName = runs.GetValueNames();
+                runs.Close();
                 foreach (string strName in runsName)
                 {
                     if (strName.ToUpper() == keyName.ToUpper())
@@ -145,7 +148,7 @@ namespace MiteRex.Base
                 RegistryKey key = local.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
                 if (key == null)
                 {
-                    local.CreateSubKey(@"SOFTWARE//Microsoft//Windows//CurrentVersion//Run");
+                    key = local.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run");
                 }
                 if (isStart)
                 {
@@ -168,6 +171,7 @@ namespace MiteRex.Base
             catch (Exception ex)
             {
                 string error = ex.Message;
+                LogHelper.Error("SystemOperate.SelfRunning:" + error, ex);
                 return false;
             }
             return true;

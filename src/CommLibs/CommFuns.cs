@@ -107,9 +107,9 @@ namespace MiteRex.CommLibs
             {
 
                 Process[] ps = Process.GetProcessesByName("adb");
-                if (ps.Length > 0)
+                foreach (Process p in ps)
                 {
-                    ps[0].Kill();
+                    p.Kill();
                 }
 
                 LogHelper.Fatal("robindebug CloseADB()");
@@ -207,6 +207,10 @@ namespace MiteRex.CommLibs
                     LogHelper.Info($"CommFuns.UpdateFanVersion:更新驱动版本 终端版本:升级包文件{FanPath}不存在");
                 }
             }
+            else if (!int.TryParse(TerminalApkVersion, out iTerminalApkVersion))
+            {
+                ShowMessage(GetCurLanguage("Txt_获取设备版本失败"));
+            }
             else
             {
                 ShowMessage(GetCurLanguage("Txt_已是最新版本"));
@@ -266,6 +270,10 @@ namespace MiteRex.CommLibs
                         LogHelper.Info($"CommFuns.UpdateOTAVersion:更新OTA版本 固件版本:升级包文件{OtaPath}不存在");
                     }
                 }
+                else if (!int.TryParse(TerminalFirmwareVersion, out iTerminalFirmwareVersion))
+                {
+                    ShowMessage(GetCurLanguage("Txt_获取设备版本失败"));
+                }
                 else
                 {
                     ShowMessage(GetCurLanguage("Txt_已是最新版本"));
@@ -314,7 +322,7 @@ namespace MiteRex.CommLibs
                 }
                 else
                 {
-                    rk.DeleteValue(name);
+                    rk.DeleteValue(name, false);
                     rk.Close();
                 }
             }
@@ -340,7 +348,7 @@ namespace MiteRex.CommLibs
                 }
                 else
                 {
-                    rk.DeleteValue(name);
+                    rk.DeleteValue(name, false);
                     rk.Close();
                 }
             }
@@ -869,6 +877,8 @@ namespace MiteRex.CommLibs
                                         System.Threading.Thread.Sleep(1000);
                                         if (ADBFileHelper.SetDateTime(mill))
                                             break;
+                                        else if ((++curTime) >= waitMaxTime)
+                                            return;
                                     }
 
 
@@ -970,7 +980,10 @@ namespace MiteRex.CommLibs
                 {
                     lstManufactorers.Add(mo["Manufacturer"].ToString());
                 }
+                mo.Dispose();
             }
+            moc2.Dispose();
+            cimobject2.Dispose();
             if (!string.IsNullOrEmpty(lstManufactorers.FirstOrDefault(k => k.ToUpper().Contains("ASUSTEK"))))
             {
                 CommLib.BaseBoardType = BaseBoardType.ASUSTeK;

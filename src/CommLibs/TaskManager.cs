@@ -31,6 +31,11 @@ namespace MiteRex.CommLibs
 
         private bool runCheck = true;
 
+        /// <summary>
+        /// 本次温度过高已提醒,温度回落后再次提醒
+        /// </summary>
+        private bool wenDuWarned = false;
+
         public TaskManager()
         {
             thread_CheckConnection = new Thread(new ThreadStart(CheckSheBei));
@@ -127,7 +132,13 @@ namespace MiteRex.CommLibs
                     if (CommLib.SystemSettingModel.WenDuHint && int.Parse(CommLib.ShareData.CpuHxWenDu.DataValue) >= CommLib.SystemSettingModel.WenDuThreshold)
                     {
                         string message = $"{CommFuns.GetCurLanguage("Txt_Cpu温度过高")} {CommLib.ShareData.CpuHxWenDu.DataValue}{CommLib.ShareData.CpuHxWenDu.DataUnit}";
-                        CommFuns.ShowMessageBox(CommFuns.GetCurLanguage("Txt_信息提示"), message);
+                        if (!wenDuWarned)
+                            CommFuns.ShowMessageBox(CommFuns.GetCurLanguage("Txt_信息提示"), message);
+                        wenDuWarned = true;
+                    }
+                    else
+                    {
+                        wenDuWarned = false;
                     }
 
 

@@ -327,6 +327,9 @@ namespace MiteRex.Model
             // Result blocks until each reader has reached the end of its stream.
             string output = outputTask.Result;
             string error = errorTask.Result;
+            process.Dispose();
+            if (exitCode != 0)
+                throw new InvalidOperationException("ffmpeg: " + error);
         }
 
     }

@@ -58,7 +58,7 @@ namespace MiteRex.Model
         /// Static, so one list serves every instance; its entries are the names of bool properties
         /// below, not their values.
         /// </summary>
-        public static List<string> Propertys=new List<string> { "CpuTemperature","GpuTemperature","CpuFuZai","GpuFuZai", "CpuSpeed", "GpuSpeed","Ram", "WaterTemperature" ,"CpuFuZai", "CpuPower" , "CpuHxWenDu", "CpuVoltage","CpuFszs"};
+        public static List<string> Propertys=new List<string> { "CpuTemperature","GpuTemperature","CpuFuZai","GpuFuZai", "CpuSpeed", "GpuSpeed","Ram", "WaterTemperature" , "CpuPower" , "CpuHxWenDu", "CpuVoltage","CpuFszs"};
 
         /// <summary>
         /// These four setters neither compare nor notify, so a binding shows a new value only when

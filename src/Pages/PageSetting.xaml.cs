@@ -403,10 +403,10 @@ namespace MiteRex.Pages
                         {
                             language = "英文";
                         }
-                        Task.Run(() =>
+                        await Task.Run(() =>
                         {
                             Updater.CheckUpdateStatus(language);
-                        }).Wait();
+                        });
                     }
                     else
                     {

@@ -29,6 +29,7 @@ namespace MiteRex.UI
             try
             {
                 InitializeComponent();
+                PageHelper.MainFrame = ChildControl;
 
                 System.Windows.Application.Current.SessionEnding += Current_SessionEnding;
 
@@ -43,8 +44,6 @@ namespace MiteRex.UI
 
                 var path = CommLib.APP_Path + "/favicon.ico";
                 ico = new Icon(path);
-
-                PageHelper.MainFrame = ChildControl;
             }
             catch (Exception ex)
             {

@@ -288,6 +288,10 @@ namespace MiteRex.ViewModel
                 case DisplayItem.CpuPower:
                     this.CurDisplayType = CommFuns.GetCurLanguage("Txt_HardWare_CPU功耗");
                     break;
+                //CPU风扇转速
+                case DisplayItem.CpuFszs:
+                    this.CurDisplayType = CommFuns.GetCurLanguage("Txt_HardWare_CPU风扇转速");
+                    break;
             }
         }
 
@@ -492,7 +496,7 @@ namespace MiteRex.ViewModel
             {
                 LogHelper.Error("VMHardWare.PushDataToTemp:下发数据到下位机出错debug:" + ex.Message, ex);
                 //错误原因:由于套接字没有连接并且(当使用一个 sendto 调用发送数据报套接字时)没有提供地址，发送或接收数据的请求没有被接受
-                if (ex.Message.Contains("由于套接字没有连接并且(当使用一个 sendto 调用发送数据报套接字时)没有提供地址，发送或接收数据的请求没有被接受"))
+                if ((ex as System.Net.Sockets.SocketException)?.SocketErrorCode == System.Net.Sockets.SocketError.NotConnected)
                 {
                     CommLibs.CommLib.SystemSettingModel.IsConnection = false;
                 }

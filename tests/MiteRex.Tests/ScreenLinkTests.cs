@@ -28,11 +28,13 @@ public class ScreenLinkTests
 
         Assert.Equal("37", ADBHelper.Get_TerminalVersion());
         Assert.Equal("V1.2", ADBHelper.Get_OTAVersion());
+        Assert.True(ADBHelper.ReBootDevice());
 
         Directory.Move(Device, Device + ".unplugged");
         try
         {
             Assert.False(ADBHelper.ConnectDevice());
+            Assert.False(ADBHelper.ReBootDevice());
         }
         finally
         {
@@ -45,6 +47,7 @@ public class ScreenLinkTests
     {
         public static readonly BlockingCollection<byte[]> Frames = new BlockingCollection<byte[]>();
         public static byte[] Answer;
+        public static volatile bool HangUp;
 
         static Screen()
         {
@@ -62,6 +65,11 @@ public class ScreenLinkTests
                         {
                             Frames.Add(buffer.Take(n).ToArray());
                             socket.Send(Answer);
+                            if (HangUp)
+                            {
+                                HangUp = false;
+                                break;
+                            }
                         }
                     }
                 }
@@ -73,6 +81,7 @@ public class ScreenLinkTests
             byte[] frame;
             Assert.True(Frames.TryTake(out frame, 5000), "no frame reached the screen");
             Assert.Equal(DataHandle.CheckSum(frame, frame.Length - 1), frame[frame.Length - 1]);
+            Assert.Equal(frame.Length - 4, BitConverter.ToUInt16(frame, 2));
             return frame;
         }
 
@@ -109,6 +118,23 @@ public class ScreenLinkTests
             Assert.False(ADBFileHelper.SetDateTime(now));
             Screen.Next();
 
+            // the screen hangs up: the frames lost meanwhile bring the link back
+            Screen.HangUp = true;
+            ADBFileHelper.Set_Language(1);
+            Screen.Next();
+            byte[] frame = null;
+            for (int i = 0; i < 5 && frame == null; i++)
+            {
+                ADBFileHelper.Set_Language(1);
+                Screen.Frames.TryTake(out frame, 300, TestContext.Current.CancellationToken);
+            }
+            Assert.NotNull(frame);
+
+            ADBFileHelper.Set_Brightness(128);
+            Assert.Equal(new byte[] { 0xAA, 0xF5, 0x05, 0x00, 0x01, 0x07, 0x00, 128 }, Screen.Next().Take(8));
+            ADBFileHelper.DisplayDateTime(1);
+            Assert.Equal(new byte[] { 0xAA, 0xF5, 0x04, 0x00, 0x01, 0x37, 0x01 }, Screen.Next().Take(7));
+
             ADBFileHelper.Set_ImageVideoOrDelete(0, new string('a', 29) + ".png");
             Screen.NothingSent();
 
@@ -121,5 +147,18 @@ public class ScreenLinkTests
         {
             CommLib.SystemSettingModel.IsConnection = false;
         }
+    }
+
+    [Fact]
+    public void ALinkClosedWhileWaitingForTheScreenLeavesTheProgramRunning()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+        socket.Connect(listener.LocalEndpoint);
+        ADBFileHelper.AsynRecive(socket);
+        socket.Close();
+        Thread.Sleep(500);
+        listener.Stop();
     }
 }

@@ -83,6 +83,9 @@ public class SensorTests
         Write(root, "sys/class/hwmon/hwmon0/fan2_label", "Pump Fan\n");
         Write(root, "sys/class/hwmon/hwmon0/fan2_input", "2500\n");
         Write(root, "sys/class/hwmon/hwmon0/fan3_input", "900\n");
+        // a second chip of the board without fans leaves the readings of the first
+        Write(root, "sys/class/hwmon/hwmon1/name", "nct6102\n");
+        Write(root, "sys/class/hwmon/hwmon1/in0_input", "1200\n");
         Environment.SetEnvironmentVariable("LIBREHARDWAREMONITOR_ROOT", root);
         try
         {

@@ -68,13 +68,14 @@ namespace MiteRex.CustomerControls.ImageTZ
 						MyImage.Visibility = Visibility.Hidden;
 						MyVideo.Width = this.MyDockPanel.Width;
 						MyVideo.Height = this.MyDockPanel.Height;
+						MyVideo.MediaEnded -= MyVideo_MediaEnded;
 						MyVideo.MediaEnded += MyVideo_MediaEnded;
 
 						MyVideo.Source = new Uri(System.Windows.Forms.Application.StartupPath + SourceUrl, UriKind.RelativeOrAbsolute);
 						MyVideo.Stretch = System.Windows.Media.Stretch.Uniform;
 						MyVideo.Volume = 0;
 						MyVideo.Play();
-						XamlAnimatedGif.AnimationBehavior.SetSourceUri(MyImage, uri);
+						XamlAnimatedGif.AnimationBehavior.SetSourceUri(MyImage, null);
 						MyImage.Source = null;
 						break;
 					case ImageType.Background:

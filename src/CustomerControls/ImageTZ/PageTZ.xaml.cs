@@ -62,6 +62,7 @@ namespace MiteRex.CustomerControls.ImageTZ
                 // The handler touches myImg, so it depends on InitializeComponent having run by
                 // the time a change is raised.
                 CommLib.ShareData.PropertyChanged += ShareData_PropertyChanged;
+                Closed += (s, e) => CommLib.ShareData.PropertyChanged -= ShareData_PropertyChanged;
                 InitializeComponent();
                 // The extension is lower-cased so that the later EndsWith checks on SourceUrl
                 // match upper-case extensions too. The new name is a twelve-digit timestamp to the
@@ -192,11 +193,14 @@ namespace MiteRex.CustomerControls.ImageTZ
             try
             {
                 // Re-enters crop mode on the current file and reloads it from disk, so earlier
-                // crops become the new starting image.
+                // crops become the new starting image; the zoom, pan and rotation start afresh.
                 if (myImg.SourceUrl.EndsWith(".jpg") || myImg.SourceUrl.EndsWith(".png") || myImg.SourceUrl.EndsWith(".bmp") || myImg.SourceUrl.EndsWith(".gif"))
                 {
                     myImg.Visibility = Visibility.Hidden;
                     ImageCut.Visibility = Visibility.Visible;
+                    scaler.ScaleX = scaler.ScaleY = 1;
+                    transer.X = transer.Y = 0;
+                    rotater.Angle = 0;
                     //显示原始图片
                     SoureceImage.Source = Utils.FileHelper.CreateBitmapImage(System.Windows.Forms.Application.StartupPath + myImg.SourceUrl);
                 }
