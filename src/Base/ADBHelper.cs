@@ -33,6 +33,7 @@ namespace MiteRex.Base
         /// application.
         /// </summary>
         static bool runed = false;
+
         /// <summary>
         /// adb's exit code from the last SendAdbCmd on this thread, 0 when the command succeeded.
         /// </summary>
