@@ -762,23 +762,23 @@ namespace MiteRex.CommLibs
             {
                 case "CpuFuZai":
                     model.CurValue = CommLib.ShareData.CpuFuZai.DataValue == null ? "0" : CommLib.ShareData.CpuFuZai.DataValue;
-                    model.CurUnit = CommLib.Uint_FuZai;
+                    model.CurUnit = CommLib.Unit_FuZai;
                     break;
                 case "CpuWendu":
                     model.CurValue = CommLib.ShareData.CpuHxWenDu.DataValue == null ? "0" : CommLib.ShareData.CpuHxWenDu.DataValue;
-                    model.CurUnit = CommLib.Uint_WenDu;
+                    model.CurUnit = CommLib.Unit_WenDu;
                     break;
                 case "CpuFszs":
                     model.CurValue = CommLib.ShareData.CpuFszs.DataValue == null ? "0" : CommLib.ShareData.CpuFszs.DataValue;
-                    model.CurUnit = CommLib.Uint_FengShanZhuanSu;
+                    model.CurUnit = CommLib.Unit_FengShanZhuanSu;
                     break;
                 case "CpuPower":
                     model.CurValue = CommLib.ShareData.CpuPower.DataValue == null ? "0" : CommLib.ShareData.CpuPower.DataValue;
-                    model.CurUnit = CommLib.Uint_GongHao;
+                    model.CurUnit = CommLib.Unit_GongHao;
                     break;
                 case "CpuVoltage":
                     model.CurValue = CommLib.ShareData.Voltage.DataValue == null ? "0" : CommLib.ShareData.Voltage.DataValue;
-                    model.CurUnit = CommLib.Uint_DianYa;
+                    model.CurUnit = CommLib.Unit_DianYa;
                     break;
             }
 

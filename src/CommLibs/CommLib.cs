@@ -24,12 +24,12 @@ namespace MiteRex.CommLibs
         public static readonly string UCControlFlag = $"UC_";
         public static readonly string ViodeFlag = $"VD_";
 
-        public static readonly string Uint_FuZai = $"%";
-        public static readonly string Uint_WenDu = $"℃";
-        public static readonly string Uint_DianYa = $"V";
-        public static readonly string Uint_GongHao = $"W";
-        public static readonly string Uint_PinLv = $"MHZ";
-        public static readonly string Uint_FengShanZhuanSu = $"RPM";
+        public static readonly string Unit_FuZai = $"%";
+        public static readonly string Unit_WenDu = $"℃";
+        public static readonly string Unit_DianYa = $"V";
+        public static readonly string Unit_GongHao = $"W";
+        public static readonly string Unit_PinLv = $"MHZ";
+        public static readonly string Unit_FengShanZhuanSu = $"RPM";
 
         public static readonly string[] ImageTypes = new string[] { ".JPG", ".PNG" };
         public static readonly string[] VideoType = new string[] { ".AVI", ".MP4", ".GIF" };

@@ -169,7 +169,7 @@ namespace MiteRex.Pages
             {
 
                 var cpufuzai = CommLib.ShareData.CpuFuZai;
-                data.Add((5, Int32.Parse(cpufuzai.DataValue) * 10, CommLib.Uint_FuZai));
+                data.Add((5, Int32.Parse(cpufuzai.DataValue) * 10, CommLib.Unit_FuZai));
 
             }
             if (modelData.CpuHxWenDu)
@@ -187,12 +187,12 @@ namespace MiteRex.Pages
             if (modelData.CpuVoltage)
             {
                 var cpuvoltage = CommLib.ShareData.Voltage;
-                data.Add((3, Convert.ToInt32(Convert.ToDouble(cpuvoltage.DataValue) * 1000), CommLib.Uint_DianYa));
+                data.Add((3, Convert.ToInt32(Convert.ToDouble(cpuvoltage.DataValue) * 1000), CommLib.Unit_DianYa));
             }
             if (modelData.CpuPower)
             {
                 var cpupower = CommLib.ShareData.CpuPower;
-                data.Add((4, Convert.ToInt32(Convert.ToDouble(cpupower.DataValue) * 10), CommLib.Uint_GongHao));
+                data.Add((4, Convert.ToInt32(Convert.ToDouble(cpupower.DataValue) * 10), CommLib.Unit_GongHao));
             }
             if (modelData.CpuTemperature)
             {
@@ -243,7 +243,7 @@ namespace MiteRex.Pages
             if (modelData.CpuFszs)
             {
                 var cpuFszs = CommLib.ShareData.CpuFszs;
-                data.Add((17, Int32.Parse(cpuFszs.DataValue), CommLib.Uint_FengShanZhuanSu));
+                data.Add((17, Int32.Parse(cpuFszs.DataValue), CommLib.Unit_FengShanZhuanSu));
             }
             return data;
         }

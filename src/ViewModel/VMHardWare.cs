@@ -77,7 +77,7 @@ namespace MiteRex.ViewModel
                 RaisePropertyChanged("CpuFuZai");
             }
         }
-        private string cpuHxWendu = "15" + CommLibs.CommLib.Uint_WenDu;
+        private string cpuHxWendu = "15" + CommLibs.CommLib.Unit_WenDu;
         /// <summary>
         /// CPU核心温度
         /// </summary>
@@ -90,7 +90,7 @@ namespace MiteRex.ViewModel
                 RaisePropertyChanged("CpuHxWendu");
             }
         }
-        private string cpuVoltage = "15" + CommLib.Uint_DianYa;
+        private string cpuVoltage = "15" + CommLib.Unit_DianYa;
         /// <summary>
         /// CPU电压
         /// </summary>
@@ -103,7 +103,7 @@ namespace MiteRex.ViewModel
                 RaisePropertyChanged("CpuVoltage");
             }
         }
-        private string cpuPower = "15" + CommLib.Uint_GongHao;
+        private string cpuPower = "15" + CommLib.Unit_GongHao;
         /// <summary>
         /// CPU功耗
         /// </summary>
@@ -126,7 +126,7 @@ namespace MiteRex.ViewModel
                 RaisePropertyChanged("CpuType");
             }
         }
-        private string cpuSpeed = "15" + CommLib.Uint_PinLv;
+        private string cpuSpeed = "15" + CommLib.Unit_PinLv;
         /// <summary>
         /// CPU核心频率
         /// </summary>
@@ -140,7 +140,7 @@ namespace MiteRex.ViewModel
             }
         }
 
-        private string cpuFszs = "15" + CommLibs.CommLib.Uint_FengShanZhuanSu;
+        private string cpuFszs = "15" + CommLibs.CommLib.Unit_FengShanZhuanSu;
         /// <summary>
         /// CPU风扇转速
         /// </summary>
@@ -155,7 +155,7 @@ namespace MiteRex.ViewModel
         }
 
 
-        private string cpuSbzs = "15" + CommLibs.CommLib.Uint_FengShanZhuanSu;
+        private string cpuSbzs = "15" + CommLibs.CommLib.Unit_FengShanZhuanSu;
         /// <summary>
         /// CPU水泵转速
         /// </summary>
@@ -181,7 +181,7 @@ namespace MiteRex.ViewModel
                 RaisePropertyChanged("GpuFuZai");
             }
         }
-        private string gpuWendu = "15" + CommLibs.CommLib.Uint_WenDu;
+        private string gpuWendu = "15" + CommLibs.CommLib.Unit_WenDu;
         /// <summary>
         /// GPU温度
         /// </summary>
@@ -197,36 +197,36 @@ namespace MiteRex.ViewModel
         /// <summary>
         /// CPU负载单位
         /// </summary>
-        public string CpuFuZaiUnit => CommLibs.CommLib.Uint_FuZai;
+        public string CpuFuZaiUnit => CommLibs.CommLib.Unit_FuZai;
         /// <summary>
         /// CPU温度单位
         /// </summary>
-        public string CpuWenDuUnit => CommLibs.CommLib.Uint_WenDu;
+        public string CpuWenDuUnit => CommLibs.CommLib.Unit_WenDu;
 
         /// <summary>
         /// CPU电压单位
         /// </summary>
-        public string CpuVoltageUnit => CommLib.Uint_DianYa;
+        public string CpuVoltageUnit => CommLib.Unit_DianYa;
 
         /// <summary>
         /// CPU功耗单位
         /// </summary>
-        public string CpuPowerUnit => CommLib.Uint_GongHao;
+        public string CpuPowerUnit => CommLib.Unit_GongHao;
 
         /// <summary>
         /// CPU频率单位
         /// </summary>
-        public string CpuSpeedUnit => CommLib.Uint_PinLv;
+        public string CpuSpeedUnit => CommLib.Unit_PinLv;
 
         /// <summary>
         /// CPU风扇转速单位
         /// </summary>
-        public string CpuFszsUnit => CommLib.Uint_FengShanZhuanSu;
+        public string CpuFszsUnit => CommLib.Unit_FengShanZhuanSu;
 
         /// <summary>
         /// CPU水泵转速单位
         /// </summary>
-        public string CpuSbzsUnit => CommLib.Uint_FengShanZhuanSu;
+        public string CpuSbzsUnit => CommLib.Unit_FengShanZhuanSu;
 
         static int ErrCount = 0;
         public VMHardWare()
@@ -312,12 +312,12 @@ namespace MiteRex.ViewModel
                     case MiteRex.CommLibs.DisplayItem.CpuFuZai:
 
                         CurValue = CommLibs.CommLib.ShareData.CpuFuZai.DataValue == null ? notAvialable : CommLibs.CommLib.ShareData.CpuFuZai.DataValue;
-                        CurUnit = CommLibs.CommLib.Uint_FuZai;
+                        CurUnit = CommLibs.CommLib.Unit_FuZai;
                         sGifFile = GetGifFile(CommLibs.CommLib.ShareData.CpuFuZai.DataValue == null ? notAvialable : CommLibs.CommLib.ShareData.CpuFuZai.DataValue);
                         break;
                     case MiteRex.CommLibs.DisplayItem.CpuHxWenDu:
                         CurValue = CommLibs.CommLib.ShareData.CpuHxWenDu.DataValue == null ? notAvialable : CommLibs.CommLib.ShareData.CpuHxWenDu.DataValue;
-                        CurUnit = CommLibs.CommLib.Uint_WenDu;
+                        CurUnit = CommLibs.CommLib.Unit_WenDu;
 
                         resValue = System.Convert.ToDouble(CommLibs.CommLib.ShareData.CpuHxWenDu.DataValue == null ? "0" : CommLibs.CommLib.ShareData.CpuHxWenDu.DataValue);
                         if (CommLibs.CommLib.SystemSettingModel.TemperatureUnit == 0)
@@ -338,7 +338,7 @@ namespace MiteRex.ViewModel
                         }
                         else
                         {
-                            CurUnit = CommLibs.CommLib.Uint_FengShanZhuanSu;
+                            CurUnit = CommLibs.CommLib.Unit_FengShanZhuanSu;
                             resValue = System.Convert.ToDouble(CommLibs.CommLib.ShareData.CpuFszs.DataValue == null ? "0" : CommLibs.CommLib.ShareData.CpuFszs.DataValue);
                             resValue = resValue / CommLibs.CommLib.CpuFszsMax * 100;
                             sGifFile = GetGifFile(resValue.ToString());
@@ -348,14 +348,14 @@ namespace MiteRex.ViewModel
                         break;
                     case MiteRex.CommLibs.DisplayItem.CpuPower:
                         CurValue = CommLibs.CommLib.ShareData.CpuPower.DataValue == null ? notAvialable : CommLibs.CommLib.ShareData.CpuPower.DataValue;
-                        CurUnit = CommLibs.CommLib.Uint_GongHao;
+                        CurUnit = CommLibs.CommLib.Unit_GongHao;
                         resValue = System.Convert.ToDouble(CommLibs.CommLib.ShareData.CpuPower.DataValue == null ? "0" : CommLibs.CommLib.ShareData.CpuPower.DataValue);
                         resValue = resValue / CommLibs.CommLib.CpuPowerMax * 100;
                         sGifFile = GetGifFile(resValue.ToString());
                         break;
                     case MiteRex.CommLibs.DisplayItem.CpuVoltage:
                         CurValue = CommLibs.CommLib.ShareData.Voltage.DataValue == null ? notAvialable : CommLibs.CommLib.ShareData.Voltage.DataValue;
-                        CurUnit = CommLibs.CommLib.Uint_DianYa;
+                        CurUnit = CommLibs.CommLib.Unit_DianYa;
                         resValue = System.Convert.ToDouble(CommLibs.CommLib.ShareData.Voltage.DataValue == null ? "0" : CommLibs.CommLib.ShareData.Voltage.DataValue);
                         resValue = resValue / CommLibs.CommLib.CpuVoltageMax * 100;
                         sGifFile = GetGifFile(resValue.ToString());
