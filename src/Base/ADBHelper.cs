@@ -105,17 +105,17 @@ namespace MiteRex.Base
         public static bool ConnectDevice()
         {
             bool ret = false;
-            string test = SendAdbCmd("devices");
+            string devices = SendAdbCmd("devices");
             // Empty output from "devices" is taken to mean no server is running. This call still
             // parses that same empty text, so a device can only be found on a later call.
-            if(string.IsNullOrWhiteSpace(test) && !runed)
+            if(string.IsNullOrWhiteSpace(devices) && !runed)
             {
                 RunCmd();
             }
             // The header is removed and line breaks and tabs become spaces, so "List of devices
             // attached\r\nABC\tdevice\r\n" yields the tokens "ABC" and "device". Only tokens
             // starting with the fixed prefix count; if several match, the last one stays stored.
-            foreach (string it in test.Replace("List of devices attached", "").Replace("\r\n", " ").Replace("\t", " ").Trim().Split(' '))
+            foreach (string it in devices.Replace("List of devices attached", "").Replace("\r\n", " ").Replace("\t", " ").Trim().Split(' '))
             {
                 if (it.StartsWith("HRBDFUN"))
                 {

@@ -108,16 +108,16 @@ namespace MiteRex.Base
             }
         }
         private CpuDate _Voltage;
-        public CpuDate CpuSpe
+        public CpuDate AmbientNoise
         {
-            get { return _CpuSpe; }
+            get { return _AmbientNoise; }
             set
             {
-                _CpuSpe = value;
-                RaisePropertyChanged(() => CpuSpe);
+                _AmbientNoise = value;
+                RaisePropertyChanged(() => AmbientNoise);
             }
         }
-        private CpuDate _CpuSpe;
+        private CpuDate _AmbientNoise;
         public CpuDate CpuSbzs
         {
             get { return _CpuSbzs; }

@@ -1,5 +1,5 @@
 /*
- * Fan speeds of the Super I/O chips the program knows, read through the sensor library: GetDate(n)
+ * Fan speeds of the Super I/O chips the program knows, read through the sensor library: GetData(n)
  * gives the nth fan of that chip on the motherboard in RPM, or 0 when the chip or the fan is absent.
  */
 using LibreHardwareMonitor.Hardware;
@@ -10,17 +10,17 @@ namespace MiteRex.Base
 {
     public class WinRingHelperite8786
     {
-        public static int GetDate(int n) => SuperIoFan.Read("IT8786", n);
+        public static int GetData(int n) => SuperIoFan.Read("IT8786", n);
     }
 
     public class WinRingHelperNCT5532D
     {
-        public static int GetDate(int n) => SuperIoFan.Read("NCT5532", n);
+        public static int GetData(int n) => SuperIoFan.Read("NCT5532", n);
     }
 
     public class WinRingHelperNCT6102D
     {
-        public static int GetDate(int n) => SuperIoFan.Read("NCT6102", n);
+        public static int GetData(int n) => SuperIoFan.Read("NCT6102", n);
     }
 
     internal static class SuperIoFan

@@ -147,23 +147,23 @@ namespace MiteRex.CommLibs
         {
             int CpuSbzs = 0, CpuJxfs = 0;
             //先查找I8786
-            CpuSbzs = WinRingHelperite8786.GetDate(1);
-            CpuJxfs = WinRingHelperite8786.GetDate(2);
+            CpuSbzs = WinRingHelperite8786.GetData(1);
+            CpuJxfs = WinRingHelperite8786.GetData(2);
             LogHelper.Debug($"CpuSbzs={CpuSbzs},CpuJxfs={CpuJxfs}");
 
             if (CpuSbzs <= 0)
-                CpuSbzs = WinRingHelperNCT5532D.GetDate(2);
+                CpuSbzs = WinRingHelperNCT5532D.GetData(2);
 
             if (CpuJxfs <= 0)
-                CpuJxfs = WinRingHelperNCT5532D.GetDate(1);
+                CpuJxfs = WinRingHelperNCT5532D.GetData(1);
             LogHelper.Debug($"CpuSbzs={CpuSbzs},CpuJxfs={CpuJxfs}");
 
 
             if (CpuSbzs <= 0)
-                CpuSbzs = WinRingHelperNCT6102D.GetDate(2);
+                CpuSbzs = WinRingHelperNCT6102D.GetData(2);
 
             if (CpuJxfs <= 0)
-                CpuJxfs = WinRingHelperNCT6102D.GetDate(1);
+                CpuJxfs = WinRingHelperNCT6102D.GetData(1);
 
             LogHelper.Debug($"CpuSbzs={CpuSbzs},CpuJxfs={CpuJxfs}");
             CommLib.ShareData.CpuSbzs.DataValue = CpuSbzs.ToString();
@@ -246,9 +246,9 @@ namespace MiteRex.CommLibs
                             //开始升级
                             byte[] bfMessageBack = ADBFileHelper.Set_OTA();
 
-                            string strstr = Encoding.Default.GetString(bfMessageBack).TrimEnd('\0');
+                            string reply = Encoding.Default.GetString(bfMessageBack).TrimEnd('\0');
                             //应答 0成功 ，为其它的全部失败
-                            if (strstr == "0")
+                            if (reply == "0")
                             {
                                 MiteRex.Base.Message.Show(Application.Current.FindResource("Txt_设备OTA升级成功").ToString());
                                 LogHelper.Info("CommFuns.UpdateOTAVersion:更新OTA版本 固件版本:升级成功");
@@ -256,7 +256,7 @@ namespace MiteRex.CommLibs
                             else
                             {
                                 MiteRex.Base.Message.Show(Application.Current.FindResource("Txt_设备OTA升级失败").ToString());
-                                LogHelper.Info($"CommFuns.UpdateOTAVersion:更新OTA版本 固件版本:升级失败,下位机返回结果{strstr}不为0");
+                                LogHelper.Info($"CommFuns.UpdateOTAVersion:更新OTA版本 固件版本:升级失败,下位机返回结果{reply}不为0");
                             }
                         }
                         else
@@ -549,7 +549,7 @@ namespace MiteRex.CommLibs
             CommLib.ShareData.CpuWenDu = new CpuDate { DataName = "CPU温度", DataUnit = "℃" };
             CommLib.ShareData.Memory = new CpuDate { DataName = "内存使用率", DataUnit = "%" };
             CommLib.ShareData.Voltage = new CpuDate { DataName = "CPU电压", DataUnit = "V" };
-            CommLib.ShareData.CpuSpe = new CpuDate { DataName = "环境噪音", DataUnit = "dB(A)" };
+            CommLib.ShareData.AmbientNoise = new CpuDate { DataName = "环境噪音", DataUnit = "dB(A)" };
             CommLib.ShareData.CpuSbzs = new CpuDate { DataName = "水泵转速", DataUnit = "RPM" };
             CommLib.ShareData.CpuJxfs = new CpuDate { DataName = "机箱风扇", DataUnit = "RPM" };
             CommLib.ShareData.GpuWenDu = new CpuDate { DataName = "GPU温度", DataUnit = "℃" };
@@ -585,7 +585,7 @@ namespace MiteRex.CommLibs
             CommLib.ShareData.CpuWenDu = new CpuDate { DataName = "CPU Temperature", DataUnit = "℃" };
             CommLib.ShareData.Memory = new CpuDate { DataName = "Memory Usage", DataUnit = "%" };
             CommLib.ShareData.Voltage = new CpuDate { DataName = "CPU Voltage", DataUnit = "V" };
-            CommLib.ShareData.CpuSpe = new CpuDate { DataName = "Ambient Noise", DataUnit = "dB(A)" };
+            CommLib.ShareData.AmbientNoise = new CpuDate { DataName = "Ambient Noise", DataUnit = "dB(A)" };
             CommLib.ShareData.CpuSbzs = new CpuDate { DataName = "Pumb Speed", DataUnit = "RPM" };
             CommLib.ShareData.CpuJxfs = new CpuDate { DataName = "Case Fan", DataUnit = "RPM" };
             CommLib.ShareData.GpuWenDu = new CpuDate { DataName = "GPU Temperature", DataUnit = "℃" };

@@ -231,12 +231,12 @@ namespace MiteRex.ViewModel
         static int ErrCount = 0;
         public VMHardWare()
         {
-            thread_Test = new Thread(UpdateData);
-            thread_Test.IsBackground = true;
-            thread_Test.Start();
+            thread_UpdateData = new Thread(UpdateData);
+            thread_UpdateData.IsBackground = true;
+            thread_UpdateData.Start();
         }
         private bool stopThread = false;
-        Thread thread_Test;
+        Thread thread_UpdateData;
         private void UpdateData()
         {
             while (!stopThread)
@@ -509,7 +509,7 @@ namespace MiteRex.ViewModel
                 if (disposing)
                 {
                     stopThread = true;
-                    thread_Test.Abort();
+                    thread_UpdateData.Abort();
                 }
 
                 disposedValue = true;
