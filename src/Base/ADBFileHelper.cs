@@ -63,7 +63,7 @@ namespace MiteRex.Base
                 if (winEx != null)
                 {
                     int errorCode = winEx.ErrorCode;
-                    if (errorCode != 10057 && errorCode != 10053)
+                    if (errorCode != (int)SocketError.NotConnected && errorCode != (int)SocketError.ConnectionAborted)
                         LogHelper.Error("设备连接发送错误：" + ex.StackTrace);
                 }
             }

@@ -556,7 +556,7 @@ namespace MiteRex.CommLibs
             CommLib.ShareData.GpuFuzai = new CpuDate { DataName = "GPU负载", DataUnit = "%" };
             CommLib.ShareData.GpuSpeed = new CpuDate { DataName = "GPU频率", DataUnit = "MHz" };
             CommLib.ShareData.GpuPower = new CpuDate { DataName = "GPU功耗", DataUnit = "W" };
-            if (CommLib.SystemSettingModel.TemperatureUnit == 1)
+            if (CommLib.SystemSettingModel.TemperatureUnit == (int)TemperatureUnitEnum.摄氏度)
             {
                 CommLib.ShareData.CpuWenDu.DataUnit = "℃";
                 CommLib.ShareData.CpuHxWenDu.DataUnit = "℃";
@@ -592,7 +592,7 @@ namespace MiteRex.CommLibs
             CommLib.ShareData.GpuFuzai = new CpuDate { DataName = "GPU Usage", DataUnit = "%" };
             CommLib.ShareData.GpuSpeed = new CpuDate { DataName = "GPU Frequency", DataUnit = "MHz" };
             CommLib.ShareData.GpuPower = new CpuDate { DataName = "GPU Power Consumption", DataUnit = "W" };
-            if (CommLib.SystemSettingModel.TemperatureUnit == 1)
+            if (CommLib.SystemSettingModel.TemperatureUnit == (int)TemperatureUnitEnum.摄氏度)
             {
                 CommLib.ShareData.CpuWenDu.DataUnit = "℃";
                 CommLib.ShareData.CpuHxWenDu.DataUnit = "℃";

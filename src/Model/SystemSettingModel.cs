@@ -7,6 +7,7 @@
  * XmlSerializer, the constructor runs first, so those members return with their defaults.
  */
 using GalaSoft.MvvmLight;
+using MiteRex.CommLibs;
 using System;
 using System.IO;
 using System.Text;
@@ -273,7 +274,7 @@ namespace MiteRex.Model
             //语言
             Language = 0;
             //默认温度类型是摄氏度
-            TemperatureUnit = 1;
+            TemperatureUnit = (int)TemperatureUnitEnum.摄氏度;
             //温度提示临界值
             WenDuHint = true;
             // Alerts are on, with a threshold of 100; the unit of that number is not fixed here.

@@ -175,7 +175,7 @@ namespace MiteRex.Pages
             if (modelData.CpuHxWenDu)
             {
                 var cpuhxwendu = CommLib.ShareData.CpuHxWenDu;
-                if (CommLib.SystemSettingModel.TemperatureUnit == 1)
+                if (CommLib.SystemSettingModel.TemperatureUnit == (int)TemperatureUnitEnum.摄氏度)
                 {
                     data.Add((1, Int32.Parse(cpuhxwendu.DataValue) * 10, "℃"));
                 }
@@ -197,7 +197,7 @@ namespace MiteRex.Pages
             if (modelData.CpuTemperature)
             {
                 var cpuwendu = CommLib.ShareData.CpuWenDu;
-                if (CommLib.SystemSettingModel.TemperatureUnit == 1)
+                if (CommLib.SystemSettingModel.TemperatureUnit == (int)TemperatureUnitEnum.摄氏度)
                 {
                     data.Add((2, Int32.Parse(cpuwendu.DataValue), "℃"));
                 }
@@ -209,7 +209,7 @@ namespace MiteRex.Pages
             if (modelData.GpuTemperature)
             {
                 var gpuwendu = CommLib.ShareData.GpuWenDu;
-                if (CommLib.SystemSettingModel.TemperatureUnit == 1)
+                if (CommLib.SystemSettingModel.TemperatureUnit == (int)TemperatureUnitEnum.摄氏度)
                 {
                     data.Add((13, Int32.Parse(gpuwendu.DataValue), "℃"));
                 }

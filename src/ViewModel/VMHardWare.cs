@@ -320,7 +320,7 @@ namespace MiteRex.ViewModel
                         CurUnit = CommLibs.CommLib.Unit_WenDu;
 
                         resValue = System.Convert.ToDouble(CommLibs.CommLib.ShareData.CpuHxWenDu.DataValue == null ? "0" : CommLibs.CommLib.ShareData.CpuHxWenDu.DataValue);
-                        if (CommLibs.CommLib.SystemSettingModel.TemperatureUnit == 0)
+                        if (CommLibs.CommLib.SystemSettingModel.TemperatureUnit == (int)TemperatureUnitEnum.华氏度)
                         {
                             //温度单位为华氏度
                             resValue = ((resValue - 32) / CommLibs.CommLib.CpuHxWenDuMax) * 100;
