@@ -1,7 +1,6 @@
 using MiteRex.CommLibs;
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -52,8 +51,8 @@ namespace MiteRex.Base
                 
                 _sock.Receive(response);
 
-                Console.WriteLine(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss.fff][发送] ") + DataHandle.ByteArrayToHexString(cmd.ToArray()));
-                Console.WriteLine(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss.fff][接收] ") + DataHandle.ByteArrayToHexString(response.ToArray()));
+                Console.WriteLine(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss.fff][发送] ") + DataHandle.ByteArrayToHexString(cmd));
+                Console.WriteLine(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss.fff][接收] ") + DataHandle.ByteArrayToHexString(response));
 
             }
             catch (Exception ex)
@@ -143,7 +142,7 @@ namespace MiteRex.Base
                 _sock.ReceiveTimeout = 3000;
                 _sock.Send(cmd);
                 _sock.Receive(bytes);
-                Console.WriteLine(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss.fff][发送] ") + DataHandle.ByteArrayToHexString(cmd.ToArray()));
+                Console.WriteLine(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss.fff][发送] ") + DataHandle.ByteArrayToHexString(cmd));
             }
             catch (Exception ex)
             {
@@ -173,7 +172,7 @@ namespace MiteRex.Base
             try
             {
                 _sock.Send(cmd);
-                Console.WriteLine(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss.fff][发送] ") + DataHandle.ByteArrayToHexString(cmd.ToArray()));
+                Console.WriteLine(DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss.fff][发送] ") + DataHandle.ByteArrayToHexString(cmd));
             }
             catch (Exception ex)
             {
@@ -206,7 +205,7 @@ namespace MiteRex.Base
             list.Add((byte)0x07);//操作码
             list.Add((byte)0x00);//操作 0关闭 1打开
             list.Add((byte)brightness);//亮度
-            list.Add((byte)DataHandle.CheckSum(list.ToArray(), list.Count));
+            list.Add(DataHandle.CheckSum(list.ToArray(), list.Count));
             byte[] cmd = list.ToArray();
             if (CommLib.SystemSettingModel.IsConnection)
                 sendData(cmd);
@@ -259,7 +258,7 @@ namespace MiteRex.Base
             list.AddRange(BitConverter.GetBytes((UInt16)gpuFrequency));//GPU频率
             list.AddRange(BitConverter.GetBytes((UInt16)0));//硬盘空闲空间
             list.AddRange(BitConverter.GetBytes((UInt16)speed));//风扇转速值
-            list.Add((byte)DataHandle.CheckSum(list.ToArray(), list.Count));
+            list.Add(DataHandle.CheckSum(list.ToArray(), list.Count));
             byte[] cmd = list.ToArray();
             return sendOperationData(cmd);
         }
@@ -288,7 +287,7 @@ namespace MiteRex.Base
             {
                 return;
             }
-            list.Add((byte)DataHandle.CheckSum(list.ToArray(), list.Count));
+            list.Add(DataHandle.CheckSum(list.ToArray(), list.Count));
             byte[] cmd = list.ToArray();
             if (CommLib.SystemSettingModel.IsConnection)
                 sendData(cmd);
@@ -332,7 +331,7 @@ namespace MiteRex.Base
                 return;
             }
 
-            list.Add((byte)DataHandle.CheckSum(list.ToArray(), list.Count));
+            list.Add(DataHandle.CheckSum(list.ToArray(), list.Count));
             byte[] cmd = list.ToArray();
             DataHandle.ByteArrayToHexString(cmd);
             if (CommLib.SystemSettingModel.IsConnection)
@@ -384,7 +383,7 @@ namespace MiteRex.Base
             {
                 return;
             }
-            list.Add((byte)DataHandle.CheckSum(list.ToArray(), list.Count));
+            list.Add(DataHandle.CheckSum(list.ToArray(), list.Count));
             byte[] cmd = list.ToArray();
             if (CommLib.SystemSettingModel.IsConnection)
                 sendData(cmd);
@@ -403,7 +402,7 @@ namespace MiteRex.Base
             list.Add((byte)GetserialNumber(0));//命令序列 0--65535
             list.Add((byte)0x24);//操作码
             list.Add((byte)operation);//操作 0关闭 1打开
-            list.Add((byte)DataHandle.CheckSum(list.ToArray(), list.Count));
+            list.Add(DataHandle.CheckSum(list.ToArray(), list.Count));
             byte[] cmd = list.ToArray();
             if (CommLib.SystemSettingModel.IsConnection)
                 sendData(cmd);
@@ -423,7 +422,7 @@ namespace MiteRex.Base
             list.Add((byte)GetserialNumber(0));//命令序列 0--65535
             list.Add((byte)0x26);//操作码
             list.Add((byte)operation);//操作 0关闭 1打开
-            list.Add((byte)DataHandle.CheckSum(list.ToArray(), list.Count));
+            list.Add(DataHandle.CheckSum(list.ToArray(), list.Count));
             byte[] cmd = list.ToArray();
             if (CommLib.SystemSettingModel.IsConnection)
                 sendData(cmd);
@@ -444,7 +443,7 @@ namespace MiteRex.Base
             list.Add((byte)GetserialNumber(0));//命令序列 0--65535
             list.Add((byte)0x27);//操作码
             list.Add((byte)operation);//操作
-            list.Add((byte)DataHandle.CheckSum(list.ToArray(), list.Count));
+            list.Add(DataHandle.CheckSum(list.ToArray(), list.Count));
             byte[] cmd = list.ToArray();
             if (CommLib.SystemSettingModel.IsConnection)
                 sendData(cmd);
@@ -463,7 +462,7 @@ namespace MiteRex.Base
             list.Add((byte)GetserialNumber(0));//命令序列 0--65535
             list.Add((byte)0x2E);//操作码
             list.Add((byte)0);
-            list.Add((byte)DataHandle.CheckSum(list.ToArray(), list.Count));
+            list.Add(DataHandle.CheckSum(list.ToArray(), list.Count));
             byte[] cmd = list.ToArray();
             if (CommLib.SystemSettingModel.IsConnection)
                 return sendData(cmd);
@@ -483,7 +482,7 @@ namespace MiteRex.Base
             list.Add((byte)GetserialNumber(0));//命令序列 0--65535
             list.Add((byte)0x2F);//操作码
             list.Add((byte)0);
-            list.Add((byte)DataHandle.CheckSum(list.ToArray(), list.Count));
+            list.Add(DataHandle.CheckSum(list.ToArray(), list.Count));
             byte[] cmd = list.ToArray();
             if (CommLib.SystemSettingModel.IsConnection)
                 return sendData(cmd);
@@ -506,7 +505,7 @@ namespace MiteRex.Base
             list.Add((byte)GetserialNumber(0));//命令序列 0--65535
             list.Add((byte)0x32);//操作码
             list.Add((byte)angle);//操作
-            list.Add((byte)DataHandle.CheckSum(list.ToArray(), list.Count));
+            list.Add(DataHandle.CheckSum(list.ToArray(), list.Count));
             byte[] cmd = list.ToArray();
             if (CommLib.SystemSettingModel.IsConnection)
                 sendData(cmd);
@@ -526,7 +525,7 @@ namespace MiteRex.Base
             list.Add((byte)GetserialNumber(0));//命令序列 0--65535
             list.Add((byte)0x30);//操作码
             list.Add((byte)language);//语言
-            list.Add((byte)DataHandle.CheckSum(list.ToArray(), list.Count));
+            list.Add(DataHandle.CheckSum(list.ToArray(), list.Count));
             byte[] cmd = list.ToArray();
             if (CommLib.SystemSettingModel.IsConnection)
                 sendData(cmd);
@@ -544,7 +543,7 @@ namespace MiteRex.Base
             list.AddRange(BitConverter.GetBytes((UInt16)0x03));//长度
             list.Add((byte)GetserialNumber(0));//命令序列 0--65535
             list.Add((byte)0x32);//操作码
-            list.Add((byte)DataHandle.CheckSum(list.ToArray(), list.Count));
+            list.Add(DataHandle.CheckSum(list.ToArray(), list.Count));
             byte[] cmd = list.ToArray();
             if (CommLib.SystemSettingModel.IsConnection)
                 return sendData(cmd);
@@ -565,7 +564,7 @@ namespace MiteRex.Base
             list.AddRange(BitConverter.GetBytes((UInt16)0x03));//长度
             list.Add((byte)GetserialNumber(0));//命令序列 0--65535
             list.Add((byte)0x33);//操作码
-            list.Add((byte)DataHandle.CheckSum(list.ToArray(), list.Count));
+            list.Add(DataHandle.CheckSum(list.ToArray(), list.Count));
             byte[] cmd = list.ToArray();
             if (CommLib.SystemSettingModel.IsConnection)
                 return sendData(cmd);
@@ -588,7 +587,7 @@ namespace MiteRex.Base
             list.Add((byte)GetserialNumber(0));//命令序列 0--65535
             list.Add((byte)0x24);//操作码
             list.Add((byte)iType);//操作
-            list.Add((byte)DataHandle.CheckSum(list.ToArray(), list.Count));
+            list.Add(DataHandle.CheckSum(list.ToArray(), list.Count));
             byte[] cmd = list.ToArray();
             if (CommLib.SystemSettingModel.IsConnection)
                 sendData(cmd);
@@ -618,7 +617,7 @@ namespace MiteRex.Base
 
             }
 
-            list.Add((byte)DataHandle.CheckSum(list.ToArray(), list.Count));
+            list.Add(DataHandle.CheckSum(list.ToArray(), list.Count));
             byte[] cmd = list.ToArray();
             if (CommLib.SystemSettingModel.IsConnection)
             {
@@ -643,7 +642,7 @@ namespace MiteRex.Base
             list.Add((byte)GetserialNumber(0));//命令序列 0--65535
             list.Add((byte)0x37);//操作码
             list.Add((byte)iOpt);//操作
-            list.Add((byte)DataHandle.CheckSum(list.ToArray(), list.Count));
+            list.Add(DataHandle.CheckSum(list.ToArray(), list.Count));
             byte[] cmd = list.ToArray();
             if (CommLib.SystemSettingModel.IsConnection)
                 sendData(cmd);

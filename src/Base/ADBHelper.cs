@@ -168,7 +168,7 @@ namespace MiteRex.Base
             string cmd = "-s " + ConnectDeviceID + " install -r -d \"" + filePath + "\"";
             string ret = SendAdbCmd(cmd);
             LogHelper.Debug("cmd=" + cmd + ",text=" + ret);
-            if (ret.ToString().Contains("Success"))
+            if (ret.Contains("Success"))
             {
                 return true;
             }
@@ -192,7 +192,7 @@ namespace MiteRex.Base
         {
             string cmd = "-s " + ConnectDeviceID + " uninstall com.bririvik.funcpuapplication";
             string ret = SendAdbCmd(cmd);
-            if (ret.ToString().Contains("Success"))
+            if (ret.Contains("Success"))
             {
                 return true;
             }
@@ -261,7 +261,7 @@ namespace MiteRex.Base
             // method returns true only when the reported state is 2.
             string cmd = "-s " + ConnectDeviceID + " shell dumpsys window policy | grep screenState";
             string ret = SendAdbCmd(cmd);
-            if (ret.ToString().Contains("screenState=2"))
+            if (ret.Contains("screenState=2"))
             {
                 return true;
             }

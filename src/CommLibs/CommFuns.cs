@@ -686,7 +686,7 @@ namespace MiteRex.CommLibs
 
         public static void ShowMessageBox(string sTitle, string sContext)
         {
-            System.Windows.Application.Current.Dispatcher.Invoke((Action)(() =>
+            System.Windows.Application.Current.Dispatcher.Invoke(() =>
             {
                 NotifyData wndData = new NotifyData();
                 wndData.Title = sTitle;
@@ -697,7 +697,7 @@ namespace MiteRex.CommLibs
                 _dialogs.Add(dialog);
                 dialog.DataContext = wndData;
                 dialog.Show();
-            }));
+            });
         }
 
         private static void Dialog_Closed(object sender, EventArgs e)
