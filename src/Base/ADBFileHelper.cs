@@ -110,7 +110,7 @@ namespace MiteRex.Base
                     _sock.Connect(new IPEndPoint(IPAddress.Parse("127.0.0.1"), port));
                 }
             }
-            catch (Exception ex1)
+            catch (Exception)
             {
                 try
                 {
@@ -118,7 +118,6 @@ namespace MiteRex.Base
                 }
                 catch (Exception ex)
                 {
-                    var ms = ex.Message;
                     LogHelper.Error("ADBFileHelper.sendOperationData:下发21指令出错debug:" + ex.Message, ex);
                     if ((ex as SocketException)?.SocketErrorCode == SocketError.NotConnected)
                     {
@@ -162,7 +161,7 @@ namespace MiteRex.Base
                     _sock.Connect(new IPEndPoint(IPAddress.Parse("127.0.0.1"), port));
                 }
             }
-            catch (Exception ex1)
+            catch (Exception)
             {
                 if (_sock.Connected)
                     _sock.Shutdown(SocketShutdown.Both);

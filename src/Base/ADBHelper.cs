@@ -123,7 +123,7 @@ namespace MiteRex.Base
                     // Forwards the host's ServerPort to ClientPort on the device, so a local TCP
                     // connection reaches the terminal. The result is not checked, and ret becomes
                     // true anyway.
-                    var pushresult =SendAdbCmd("-s " + ConnectDeviceID + " forward tcp:" + ServerPort + " tcp:" + ClientPort);
+                    SendAdbCmd("-s " + ConnectDeviceID + " forward tcp:" + ServerPort + " tcp:" + ClientPort);
 
                     ret = true;
                 }
@@ -205,7 +205,7 @@ namespace MiteRex.Base
         public static bool ReBootDevice()
         {
             string cmd = "-s " + ConnectDeviceID + " reboot";
-            string ret = SendAdbCmd(cmd);
+            SendAdbCmd(cmd);
             if (AdbExitCode == 0)
             {
                 return true;
@@ -276,7 +276,7 @@ namespace MiteRex.Base
             // Key code 26 is the Android power key, so each call toggles the screen between on and
             // off.
             string cmd = "-s " + ConnectDeviceID + " shell input keyevent 26";
-            string ret = SendAdbCmd(cmd);
+            SendAdbCmd(cmd);
         }
         /// <summary>
         /// 设置点击屏幕使能开启
@@ -286,7 +286,7 @@ namespace MiteRex.Base
             // Sends a broadcast with a custom action for the device side to handle; the output is
             // discarded.
             string cmd = "-s " + ConnectDeviceID + " shell am broadcast -a mmi.turn.on.screen";
-            string ret = SendAdbCmd(cmd);
+            SendAdbCmd(cmd);
         }
 
         /// <summary>
@@ -295,7 +295,7 @@ namespace MiteRex.Base
         public static void SetScreenDisEnabled()
         {
             string cmd = "-s " + ConnectDeviceID + " shell am broadcast -a mmi.turn.off.screen";
-            string ret = SendAdbCmd(cmd);
+            SendAdbCmd(cmd);
         }
 
         public static string Get_OTAVersion()

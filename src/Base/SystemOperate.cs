@@ -103,7 +103,6 @@ namespace MiteRex.Base
         {
             try
             {
-                bool _exist = false;
                 RegistryKey local = Registry.LocalMachine;
                 RegistryKey runs = local.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
                 if (runs == null)
@@ -121,11 +120,10 @@ namespace MiteRex.Base
                 {
                     if (strName.ToUpper() == keyName.ToUpper())
                     {
-                        _exist = true;
-                        return _exist;
+                        return true;
                     }
                 }
-                return _exist;
+                return false;
             }
             catch
             {
@@ -170,8 +168,7 @@ namespace MiteRex.Base
             }
             catch (Exception ex)
             {
-                string error = ex.Message;
-                LogHelper.Error("SystemOperate.SelfRunning:" + error, ex);
+                LogHelper.Error("SystemOperate.SelfRunning:" + ex.Message, ex);
                 return false;
             }
             return true;

@@ -316,8 +316,7 @@ namespace MiteRex.CommLibs
                 RegistryKey rk = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Run");
                 if (isAutoRun)
                 {
-                    string sStartPath = exePath;
-                    rk.SetValue(name, sStartPath);
+                    rk.SetValue(name, exePath);
                     rk.Close();
                 }
                 else
@@ -342,8 +341,7 @@ namespace MiteRex.CommLibs
                 RegistryKey rk = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Run");
                 if (isAutoRun)
                 {
-                    string sStartPath = exePath;
-                    rk.SetValue(name, sStartPath);
+                    rk.SetValue(name, exePath);
                     rk.Close();
                 }
                 else
@@ -1004,16 +1002,13 @@ namespace MiteRex.CommLibs
             try
             {
                 ADBFileHelper.Set_ImageVideoOrDelete(0, sFlag);
-                string sInfo = string.Empty;
                 if (sFlag == CommLib.CloseScreen)
                 {
-                    sInfo = "关机时间：" + DateTime.Now.ToString();
-                    LogHelper.Info(sInfo);
+                    LogHelper.Info("关机时间：" + DateTime.Now.ToString());
                 }
                 else
                 {
-                    sInfo = "退出PC时间,不灭屏：" + DateTime.Now.ToString();
-                    LogHelper.Info(sInfo);
+                    LogHelper.Info("退出PC时间,不灭屏：" + DateTime.Now.ToString());
                 }
             }
             catch (System.Exception ex)

@@ -54,8 +54,7 @@ namespace MiteRex.Pages
         private void PageHardWare_Loaded(object sender, RoutedEventArgs e)
         {
             LogHelper.Warn("Devdebug1");
-            var fileName = AppDomain.CurrentDomain.BaseDirectory + "Images/硬件监控/CPUFuZai2.png";
-            fileName = AppDomain.CurrentDomain.BaseDirectory + "Images/硬件监控/CPUFuZai1.png";
+            var fileName = AppDomain.CurrentDomain.BaseDirectory + "Images/硬件监控/CPUFuZai1.png";
             if (System.IO.File.Exists(fileName))
             {
                 img_Background1.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(fileName, UriKind.RelativeOrAbsolute));

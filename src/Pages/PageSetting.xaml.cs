@@ -320,7 +320,7 @@ namespace MiteRex.Pages
                 for (int i = 0; i < borderList.Count; i++)
                 {
                     //选中
-                    string selectedColor = "#D94417"; ;
+                    string selectedColor = "#D94417";
                     if(i < this.borderBackgroundList.Count)
                     {
                         selectedColor = borderBackgroundList[i];
